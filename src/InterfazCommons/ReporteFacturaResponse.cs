@@ -1,0 +1,49 @@
+using MileLio.InterfacesShopping.SoapManager;
+
+namespace MileLio.InterfacesShopping.InterfazCommons
+{
+    /// <summary>
+    /// Reply from the mall service with state, identifier and message, read from the SOAP tags of
+    /// the same names.
+    /// </summary>
+    class ReporteFacturaResponse
+    {
+        public string Estado { get; set; }
+        public string Identificador { get; set; }
+        public string Mensaje { get; set; }
+        public ReporteFacturaResponse() { }
+        public ReporteFacturaResponse(string estado, string identificador, string mensaje)
+        {
+            Estado = estado;
+            Identificador = identificador;
+            Mensaje = mensaje;
+        }
+        public ReporteFacturaResponse(string soapResponseContent)
+        {
+            Estado = SoapManagerUtils.GetValueFromResponse(soapResponseContent, "estado");
+            Identificador = SoapManagerUtils.GetValueFromResponse(soapResponseContent, "identificador");
+            Mensaje = SoapManagerUtils.GetValueFromResponse(soapResponseContent, "mensaje");
+        }
+
+        public bool EsValida()
+        {
+            return !string.IsNullOrWhiteSpace(Estado) && !string.IsNullOrWhiteSpace(Identificador);
+        }
+        /// <summary>
+        /// States 0 and 1 count as reported. State 2 counts as reported only when the message says
+        /// the record already exists. Throws if Estado, or Mensaje under state 2, is null, so check
+        /// EsValida first.
+        /// </summary>
+        public bool Reportada()
+        {
+            return Estado.Equals("0") ||
+                   Estado.Equals("1") ||
+                   (Estado.Equals("2") && (Mensaje.ToLower().Contains("ya fue recibido para el rut") ||
+                                           Mensaje.ToLower().Contains("ya existe un registro con el id")));
+        }
+        public override string ToString()
+        {
+            return "INFO: Respuesta obtenida: Estado: " + Estado + " - Mensaje: " + Mensaje;
+        }
+    }
+}

@@ -1,0 +1,34 @@
+using MileLio.Commons.Interfaces;
+using MileLio.Commons.Utils;
+using Newtonsoft.Json;
+using System.Globalization;
+
+namespace MileLio.InterfacesShopping.NuevoCentro.Transactions.Requests
+{
+    /// <summary>
+    /// One ticket line. Amounts are formatted as strings with two decimals and '.' as the
+    /// separator, whatever the machine's culture.
+    /// </summary>
+    public class Item
+    {
+        [JsonProperty("cantidad")]
+        public string Cantidad { get; set; }
+        [JsonProperty("descripcion")]
+        public string Descripcion { get; set; }
+        [JsonProperty("importe_unitario")]
+        public string ImporteUnitario { get; set; }
+        [JsonProperty("iva")]
+        public string Iva { get; set; }
+
+        public Item(IFacturaLinea linea)
+        {
+            // Uses the current culture, so a fractional quantity may be written with ',' as the
+            // separator.
+            this.Cantidad = linea.Cantidad.ToString();
+            // The description is cut to at most 50 characters.
+            this.Descripcion = StringUtils.LimitMaxLength(linea.TextoLinea, 50, true);
+            this.ImporteUnitario = linea.TotalLinea.ToString("F2", CultureInfo.InvariantCulture);
+            this.Iva = linea.Impuesto.ToString("F2", CultureInfo.InvariantCulture);
+        }
+    }
+}
