@@ -4,6 +4,7 @@ using MileLio.Commons.Exceptions;
 using MileLio.Commons.Interfaces;
 using MileLio.Commons.Properties;
 using MileLio.Commons.Utils;
+using MileLio.InterfacesShopping.Utils;
 
 
 namespace MileLio.InterfacesShopping
@@ -14,7 +15,7 @@ namespace MileLio.InterfacesShopping
         {
             get
             {
-                return "http://203.0.113.6:8083/awsventascertificadas.aspx?wsdl";
+                return InterfazUtils.GetServiceUrl("http://203.0.113.6:8083/awsventascertificadas.aspx?wsdl");
             }
         }
 

@@ -8,7 +8,7 @@ using System.Security.Cryptography.X509Certificates;
 using MileLio.Commons.Exceptions;
 using MileLio.Commons.Interfaces;
 using MileLio.Commons.Utils;
-using MileLio.InterfacesShopping.ShoppingWebServiceIpVariable;
+using MileLio.InterfacesShopping.ElleVexWebService;
 using MileLio.InterfacesShopping.ElleVexWeb;
 using MileLio.Commons.Properties;
 using System.IO.IsolatedStorage;
@@ -99,7 +99,7 @@ namespace MileLio.InterfacesShopping
                     certPath = parameter.Replace("Certificado=", "");
             }
 
-            if (StringUtils.IsNullOrWhiteSpace(nroLocal) || nroLocal.Length > 5)
+            if (StringUtils.IsNullOrWhiteSpace(nroLocal) || nroLocal.Length > 4)
                 throw new BusinessException("El parámetro NroLocal definido para la interfaz FEPLink no puede ser vacío ni superar los 4 carácteres.");
 
             if (StringUtils.IsNullOrWhiteSpace(clave))

@@ -3,6 +3,7 @@ using MileLio.Commons.Properties;
 using MileLio.InterfacesShopping.Enumeration;
 using MileLio.InterfacesShopping.Vellabex;
 using MileLio.InterfacesShopping.BraraRenWeb;
+using MileLio.InterfacesShopping.Utils;
 
 namespace MileLio.InterfacesShopping
 {
@@ -41,6 +42,7 @@ namespace MileLio.InterfacesShopping
                 Url = VellabexHelper.GetEndpointURL(Endpoint, CodigoShopping);
             else if (InterfazName == ParametrosValues.EXEC_PROG_AFTER_FACTURA_BraraRenShoppingWEB)
                 Url = BraraRenWebHelper.GetEndpointURL(Endpoint);
+            Url = InterfazUtils.GetServiceUrl(Url);
 
             // An interface name matching neither branch leaves Url empty and lands here, as does a
             // helper lookup returning blank.

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Xml.Serialization;
+using MileLio.InterfacesShopping.Utils.Extensions;
 
 namespace MileLio.InterfacesShopping
 {
@@ -7,7 +8,7 @@ namespace MileLio.InterfacesShopping
     /// Shapes of the XML reply to the per-RUT contract query, from the SOAP envelope down to one
     /// row per contract.
     /// </summary>
-    public class SoapResponses
+    namespace SoapManager.SoapResponses
     {
         #region Internal classes
         [XmlRoot(ElementName = "R_Cab")]
@@ -39,6 +40,20 @@ namespace MileLio.InterfacesShopping
             public string RLocales { get; set; }
             [XmlElement(ElementName = "R_EtapaPublicacion")]
             public string REtapaPublicacion { get; set; }
+
+            public bool IsEqualShopping(string codigoShopping)
+            {
+                return string.Equals(RCodigoShopping?.Trim(), codigoShopping?.Trim(), System.StringComparison.OrdinalIgnoreCase);
+            }
+
+            /// <summary>
+            /// Descriptions match ignoring case and accents, with up to two characters of difference.
+            /// </summary>
+            public bool IsEqualContrato(string descripcionContrato)
+            {
+                return (RDescripcioncontrato ?? "").Trim().ToUpper().RemoveAccents()
+                    .AreStringsSimilar((descripcionContrato ?? "").Trim().ToUpper().RemoveAccents(), 2);
+            }
         }
         #endregion
 

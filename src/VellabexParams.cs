@@ -1,6 +1,7 @@
 using AutoMapper;
 using MileLio.Commons.Exceptions;
 using MileLio.Commons.Interfaces;
+using MileLio.Commons.Properties;
 using MileLio.Commons.Utils;
 using MileLio.InterfacesShopping.Enumeration;
 using MileLio.InterfacesShopping.Vellabex;

@@ -415,4 +415,88 @@ namespace MileLio.InterfacesShopping.BraraRenWebService
             }
         }
     }
+
+    /// <remarks/>
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Xml", "4.8.4084.0")]
+    [System.SerializableAttribute()]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.Xml.Serialization.XmlTypeAttribute(AnonymousType = true, Namespace = @"http://nodum.com.uy/soap/schemas/forms/v1.3/wsDeclaVtas/RESP")]
+    public class entradaWsDeclaVtasGeneralDet : object, System.ComponentModel.INotifyPropertyChanged
+    {
+        private string codigoRubroField;
+
+        private string codigoMedioPagoField;
+
+        private int cantidadCuotasField;
+
+        private double importeField;
+
+        /// <remarks/>
+        public string CodigoRubro
+        {
+            get
+            {
+                return this.codigoRubroField;
+            }
+            set
+            {
+                this.codigoRubroField = value;
+                this.RaisePropertyChanged("CodigoRubro");
+            }
+        }
+
+        /// <remarks/>
+        public string CodigoMedioPago
+        {
+            get
+            {
+                return this.codigoMedioPagoField;
+            }
+            set
+            {
+                this.codigoMedioPagoField = value;
+                this.RaisePropertyChanged("CodigoMedioPago");
+            }
+        }
+
+        /// <remarks/>
+        public int CantidadCuotas
+        {
+            get
+            {
+                return this.cantidadCuotasField;
+            }
+            set
+            {
+                this.cantidadCuotasField = value;
+                this.RaisePropertyChanged("CantidadCuotas");
+            }
+        }
+
+        /// <remarks/>
+        public double Importe
+        {
+            get
+            {
+                return this.importeField;
+            }
+            set
+            {
+                this.importeField = value;
+                this.RaisePropertyChanged("Importe");
+            }
+        }
+
+        public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
+
+        protected void RaisePropertyChanged(string propertyName)
+        {
+            System.ComponentModel.PropertyChangedEventHandler propertyChanged = this.PropertyChanged;
+            if ((propertyChanged != null))
+            {
+                propertyChanged(this, new System.ComponentModel.PropertyChangedEventArgs(propertyName));
+            }
+        }
+    }
 }

@@ -21,7 +21,7 @@ namespace MileLio.InterfacesShopping.NuevoCentro
         #region Implementation of IExtension
         public string EndPointURL
         {
-            get { return "http://203.0.113.10:31238/api/tickets"; }
+            get { return InterfazUtils.GetServiceUrl("http://203.0.113.10:31238/api/tickets"); }
         }
 
         public string CodeName
@@ -123,6 +123,8 @@ namespace MileLio.InterfacesShopping.NuevoCentro
             ExtractParameters(parameters);
 
             ValidateNropv();
+
+            ValidateApiKey();
         }
 
         private void ValidateParametersNotEmpty(string parameters)

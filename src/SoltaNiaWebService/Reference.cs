@@ -1,6 +1,15 @@
 namespace MileLio.InterfacesShopping.SoltaNiaWebService{
     
     
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
+    [System.ServiceModel.ServiceContractAttribute(Namespace="WSLocalesLP", ConfigurationName="SoltaNiaWebService.WSVentasCertificadasSoapPort")]
+    public interface WSVentasCertificadasSoapPort {
+        
+        [System.ServiceModel.OperationContractAttribute(Action="WSLocalesLPaction/AWSVENTASCERTIFICADAS.Execute", ReplyAction="*")]
+        [System.ServiceModel.XmlSerializerFormatAttribute(SupportFaults=true)]
+        ExecuteResponse Execute(ExecuteRequest request);
+    }
+    
     /// <remarks/>
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
     [System.Diagnostics.DebuggerStepThroughAttribute()]

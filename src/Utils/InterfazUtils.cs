@@ -40,6 +40,21 @@ namespace MileLio.InterfacesShopping.Utils
             throw ex;
         }
 
+        /// <summary>
+        /// The environment variable MILELIO_MALL_SERVICES (e.g. http://127.0.0.1:8080) replaces
+        /// scheme, host and port of every mall service address, keeping path and query; unset,
+        /// the address stays as written.
+        /// </summary>
+        public static string GetServiceUrl(string url)
+        {
+            string baseUrl = Environment.GetEnvironmentVariable("MILELIO_MALL_SERVICES");
+            if (string.IsNullOrWhiteSpace(baseUrl) || string.IsNullOrWhiteSpace(url))
+                return url;
+
+            var servicio = new Uri(baseUrl);
+            return new UriBuilder(url) { Scheme = servicio.Scheme, Host = servicio.Host, Port = servicio.Port }.Uri.AbsoluteUri;
+        }
+
         public static IMapeoCodigosSistema GetRubro(List<IMapeoCodigosSistema> rubros, InterfazParams interfazParams, string rubroMilelioToSearch, string codigoShopping)
         {
             IMapeoCodigosSistema resultMapeo = null;
@@ -56,6 +71,25 @@ namespace MileLio.InterfacesShopping.Utils
                     resultMapeo = rubros.FirstOrDefault(x => x.CodigoMileLio.Equals(rubroMilelioToSearch) && x.DescripcionExterna.Contains(codigoShopping));     //->Por codigo de shopping en cualquier parte
             }
             return resultMapeo;
+        }
+
+        /// <summary>
+        /// The weight of each external rubro in the sale: the line totals, grouped by the rubro
+        /// that GetRubro maps each line to, or all under the default rubro when DRubro=true.
+        /// </summary>
+        public static Dictionary<string, double> GetCantidadPorRubro(IFactura factura, List<IMapeoCodigosSistema> rubros, InterfazParams interfazParams, string codigoShopping)
+        {
+            var cantidadPorRubro = new Dictionary<string, double>();
+            foreach (var linea in factura.LineasReales)
+            {
+                string codigoRubro = interfazParams.IsRubroPorDefecto ? interfazParams.RubroPorDefecto : GetRubro(rubros, interfazParams, linea.RubroCodigo, codigoShopping)?.CodigoExterno;
+                if (codigoRubro == null)
+                    throw new BusinessException($"No se encontró el mapeo del rubro {linea.RubroCodigo} para el shopping {codigoShopping}.", ExceptionType.VALIDATION);
+
+                cantidadPorRubro.TryGetValue(codigoRubro, out double cantidad);
+                cantidadPorRubro[codigoRubro] = cantidad + (double)Math.Abs(linea.TotalLinea);
+            }
+            return cantidadPorRubro;
         }
     }
 }

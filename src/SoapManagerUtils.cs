@@ -1,13 +1,40 @@
 using RestSharp;
 using RestSharp.Authenticators;
 
+using System;
 using System.Collections.Generic;
+using System.Globalization;
+using System.Security;
 using System.Xml;
 
 namespace MileLio.InterfacesShopping
 {
-    public class SoapManager
+    public class SoapManagerUtils
     {
+        internal const string NS_WS_CONSXRUT = "http://nodum.com.uy/soap/schemas/sim/v1.3/wsConsxRUT";
+        internal const string NS_WS_CONSXCONT = "http://nodum.com.uy/soap/schemas/sim/v1.3/wsConsxCont";
+        internal const string NS_WS_DECLAVTAS = "http://nodum.com.uy/soap/schemas/forms/v1.3/wsDeclaVtas/RESP";
+
+        /// <summary>
+        /// A SOAP 1.1 request whose body holds the operation element, in the service namespace,
+        /// around the given content.
+        /// </summary>
+        internal static string GetSoapEnvelope(string serviceNamespace, string operation, string content)
+        {
+            return "<soapenv:Envelope xmlns:soapenv=\"http://schemas.xmlsoap.org/soap/envelope/\"><soapenv:Header/><soapenv:Body>"
+                + string.Format("<{0} xmlns=\"{1}\">{2}</{0}>", operation, serviceNamespace, content)
+                + "</soapenv:Body></soapenv:Envelope>";
+        }
+
+        /// <summary>
+        /// One element with its value escaped; amounts go with a dot and two to four decimals.
+        /// </summary>
+        internal static string GetXmlTag(string name, object value)
+        {
+            string text = value is decimal monto ? monto.ToString("0.00##", CultureInfo.InvariantCulture) : Convert.ToString(value, CultureInfo.InvariantCulture);
+            return string.Format("<{0}>{1}</{0}>", name, SecurityElement.Escape(text));
+        }
+
         internal static IRestResponse ExecuteSoapCall(SoapRequestHelper requestHelper)
         {
 
