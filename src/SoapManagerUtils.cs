@@ -27,6 +27,24 @@ namespace MileLio.InterfacesShopping
         }
 
         /// <summary>
+        /// The lookup by RUT of the Nodum services: every contract of the RUT.
+        /// </summary>
+        internal static string GetWSConsxRUTBody(string rutEmpresa)
+        {
+            return GetSoapEnvelope(NS_WS_CONSXRUT, "simular", "<wsConsxRUT><General><Cab>" + GetXmlTag("NumeroRUT", rutEmpresa) + "</Cab></General></wsConsxRUT>");
+        }
+
+        /// <summary>
+        /// The lookup of one contract of the Nodum services, named by the shop (codigoTag
+        /// CodigoShopping) or by the company (CodigoEmpresa) and its number.
+        /// </summary>
+        internal static string GetWSConsxContBody(string rutEmpresa, string codigoTag, string codigo, string nroContrato)
+        {
+            return GetSoapEnvelope(NS_WS_CONSXCONT, "simular", "<wsConsxCont><General><Cab>" + GetXmlTag("NumeroRUT", rutEmpresa)
+                + GetXmlTag(codigoTag, codigo) + GetXmlTag("NumeroContrato", nroContrato) + "</Cab></General></wsConsxCont>");
+        }
+
+        /// <summary>
         /// One element with its value escaped; amounts go with a dot and two to four decimals.
         /// </summary>
         internal static string GetXmlTag(string name, object value)

@@ -37,16 +37,12 @@ namespace MileLio.InterfacesShopping.Vellabex
         /// </summary>
         public string GetWSConsxRUTBody(string rutEmpresa, string shopCode)
         {
-            return SoapManagerUtils.GetSoapEnvelope(SoapManagerUtils.NS_WS_CONSXRUT, "simular",
-                "<wsConsxRUT><General><Cab>" + SoapManagerUtils.GetXmlTag("NumeroRUT", rutEmpresa) + "</Cab></General></wsConsxRUT>");
+            return SoapManagerUtils.GetWSConsxRUTBody(rutEmpresa);
         }
 
         public string GetWSConsxCont(string rutEmpresa, string codEmpresa, string nroContrato, string codShopping)
         {
-            return SoapManagerUtils.GetSoapEnvelope(SoapManagerUtils.NS_WS_CONSXCONT, "simular",
-                "<wsConsxCont><General><Cab>" + SoapManagerUtils.GetXmlTag("NumeroRUT", rutEmpresa)
-                + SoapManagerUtils.GetXmlTag("CodigoShopping", codShopping)
-                + SoapManagerUtils.GetXmlTag("NumeroContrato", nroContrato) + "</Cab></General></wsConsxCont>");
+            return SoapManagerUtils.GetWSConsxContBody(rutEmpresa, "CodigoShopping", codShopping, nroContrato);
         }
 
         /// <summary>

@@ -1,4 +1,3 @@
-using HostExample;
 using MallServices;
 using MileLio.Commons;
 using MileLio.Commons.Interfaces;
@@ -70,11 +69,11 @@ namespace MileLio.InterfacesShopping.Tests
         /// <summary>
         /// The example's sample sale.
         /// </summary>
-        protected static Program.Venta Venta() => JsonConvert.DeserializeObject<Program.Venta>(File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "venta-ejemplo.json")));
+        protected static HostExample.Program.Venta Venta() => JsonConvert.DeserializeObject<HostExample.Program.Venta>(File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "venta-ejemplo.json")));
 
         protected static List<IMapeoCodigosSistema> Mapeos(IEnumerable<MapeoCodigosSistema> mapeos) => mapeos.Cast<IMapeoCodigosSistema>().ToList();
 
-        protected static string Report(IShopping shopping, string parameters, Program.Venta venta, bool isRollback = false)
+        protected static string Report(IShopping shopping, string parameters, HostExample.Program.Venta venta, bool isRollback = false)
             => shopping.ReportarVenta(venta.Factura, isRollback, parameters, Mapeos(venta.MapeosMediosPago), Mapeos(venta.MapeosRubros), null);
 
         /// <summary>
@@ -89,7 +88,7 @@ namespace MileLio.InterfacesShopping.Tests
             Console.SetError(output);
             try
             {
-                int rc = Program.Main(new[] { codeName, parameters, Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "venta-ejemplo.json") }.Concat(more).ToArray());
+                int rc = HostExample.Program.Main(new[] { codeName, parameters, Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "venta-ejemplo.json") }.Concat(more).ToArray());
                 return (rc, output.ToString().Trim());
             }
             finally
