@@ -20,6 +20,7 @@ namespace MileLio.InterfacesShopping.BraraRenWeb
     public class BraraRenWebSoapManager : SoapManager.ISoapManager
     {
         private static BraraRenWebSoapManager instance;
+        private static readonly XmlSerializer declaracionSerializer = new XmlSerializer(typeof(entradaWsDeclaVtas), new XmlRootAttribute("wsDeclaVtas") { Namespace = SoapManagerUtils.NS_WS_DECLAVTAS });
 
         private BraraRenWebSoapManager()
         {
@@ -70,7 +71,7 @@ namespace MileLio.InterfacesShopping.BraraRenWeb
             };
 
             var pagos = factura.IFacturaMediosPagoSinVales
-                .GroupBy(x => x.EsTarjetaCredito ? listaMapeosMP?.FirstOrDefault(m => m.CodigoMileLio == x.TarjetaCreditoCodigo)?.CodigoExterno ?? Constants.BRARAREN_DEFAULT_MEDIO_PAGO : Constants.BRARAREN_DEFAULT_MEDIO_PAGO)
+                .GroupBy(x => (x.EsTarjetaCredito ? listaMapeosMP?.FirstOrDefault(m => m.CodigoMileLio == x.TarjetaCreditoCodigo)?.CodigoExterno : null) ?? Constants.BRARAREN_DEFAULT_MEDIO_PAGO)
                 .Select(x => new { Codigo = x.Key, EsTarjeta = x.Any(m => m.EsTarjetaCredito), Monto = x.SumIfAny(m => Math.Abs(m.Monto * m.ValorCotizacion / factura.ValorCotizacion)) })
                 .ToList();
             decimal totalPagos = pagos.Sum(x => x.Monto);
@@ -90,7 +91,7 @@ namespace MileLio.InterfacesShopping.BraraRenWeb
             var declaracion = new entradaWsDeclaVtas { General = new entradaWsDeclaVtasGeneral { Cab = cab, Det = det.ToArray() } };
             var xml = new StringBuilder();
             using (var writer = XmlWriter.Create(xml, new XmlWriterSettings { OmitXmlDeclaration = true }))
-                new XmlSerializer(typeof(entradaWsDeclaVtas), new XmlRootAttribute("wsDeclaVtas") { Namespace = SoapManagerUtils.NS_WS_DECLAVTAS }).Serialize(writer, declaracion);
+                declaracionSerializer.Serialize(writer, declaracion);
 
             return SoapManagerUtils.GetSoapEnvelope(SoapManagerUtils.NS_WS_DECLAVTAS, "procesarAlta", xml.ToString());
         }
