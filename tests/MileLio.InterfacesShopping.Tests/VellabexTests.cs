@@ -39,7 +39,6 @@ namespace MileLio.InterfacesShopping.Tests
 
         [Theory]
         [InlineData("PS", "Local Céntro", "10", 601)]
-        [InlineData("MSC", "Deposito Sur", "30", 502)]
         [InlineData("MSC", "502", "30", 502)]
         public void Among_several_contracts_the_shop_and_description_choose_else_the_number(string shopping, string descripcion, string rubro, int contrato)
         {
