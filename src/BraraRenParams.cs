@@ -1,4 +1,4 @@
-using MileLio.Commons.Exceptions;
+﻿using MileLio.Commons.Exceptions;
 using MileLio.Commons.Interfaces;
 using MileLio.Commons.Properties;
 using MileLio.Commons.Utils;
@@ -77,7 +77,7 @@ namespace MileLio.InterfacesShopping
             // reported as WithoutRetry, and the error text lists the enabled categories.
             if (!Rubroshabilitados.Contains(RubroPorDefecto))
             {
-                var RubrosHabilitados = Rubroshabilitados.Aggregate((a, b) => a + ", " + b);
+                var RubrosHabilitados = string.Join(", ", Rubroshabilitados);
 
                 sError = GetTextoEmail() + "El rubro " + RubroPorDefecto + " no esta habilitado. Rubros habilitados: " + RubrosHabilitados + ".";
 
@@ -132,7 +132,7 @@ namespace MileLio.InterfacesShopping
                 }
             }
             catch (EndpointNotFoundException enex) { throw new BusinessException("No se pudo obtener una conexión al Servidor. Verifique que tiene conexión a Internet." + Environment.NewLine + "Información Adicional: " + enex.Message, ExceptionType.Validation); }
-            catch (Exception ex) { throw new BusinessException("Ocurrió un error al consultar los Parámetros al WS de Consulta" + Environment.NewLine + "Información Adicional: " + ex.Message, ExceptionType.Validation); }
+            catch (Exception ex) when (!(ex is BusinessException)) { throw new BusinessException("Ocurrió un error al consultar los Parámetros al WS de Consulta" + Environment.NewLine + "Información Adicional: " + ex.Message, ExceptionType.Validation); }
         }
 
         /// <summary>
@@ -156,7 +156,7 @@ namespace MileLio.InterfacesShopping
                 ApplicationHelper.RubrosInterfaz = allRubros.ToArray();
             }
             catch (EndpointNotFoundException enex) { throw new BusinessException("No se pudo obtener una conexión al Servidor. Verifique que tiene conexión a Internet." + Environment.NewLine + "Información Adicional: " + enex.Message, ExceptionType.Validation); }
-            catch (Exception ex) { throw new BusinessException("Ocurrió un error al consultar los Parámetros al WS de Consulta" + Environment.NewLine + "Información Adicional: " + ex.Message, ExceptionType.Validation); }
+            catch (Exception ex) when (!(ex is BusinessException)) { throw new BusinessException("Ocurrió un error al consultar los Parámetros al WS de Consulta" + Environment.NewLine + "Información Adicional: " + ex.Message, ExceptionType.Validation); }
         }
 
         /// <summary>

@@ -47,7 +47,7 @@ namespace MileLio.InterfacesShopping
 
             var msgError = string.Empty;
 
-            var parameterList = parameters.Split(new[] { "|;|" }, StringSplitOptions.RemoveEmptyEntries);
+            var parameterList = parameters?.Split(new[] { "|;|" }, StringSplitOptions.RemoveEmptyEntries);
             //PasSWorks-41908 //Errores en la interfaz de SoltaNia
             if (StringUtils.IsNullOrWhiteSpace(parameters))
             {

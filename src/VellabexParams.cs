@@ -41,7 +41,7 @@ namespace MileLio.InterfacesShopping
             string error = string.Empty;
 
             // Revisar el formato de los parametros ingresados
-            string[] parametrosSplitted = parameters.Split(new string[] { "|;|" }, StringSplitOptions.RemoveEmptyEntries);
+            string[] parametrosSplitted = parameters?.Split(new string[] { "|;|" }, StringSplitOptions.RemoveEmptyEntries);
             if (StringUtils.IsNullOrWhiteSpace(parameters))
             {
                 error = "No se definieron los parámetros requeridos por la interfaz" + Environment.NewLine
@@ -84,9 +84,7 @@ namespace MileLio.InterfacesShopping
 
             if (!Rubroshabilitados.Contains(RubroPorDefecto))
             {
-                // Aggregate throws on an empty list, so an empty category list fails here with
-                // InvalidOperationException instead of this message.
-                string rubros = Rubroshabilitados.Aggregate((a, b) => a + ", " + b);
+                string rubros = string.Join(", ", Rubroshabilitados);
                 error = GetTextoEmail() + "El rubro " + RubroPorDefecto + " no esta habilitado. Rubros habilitados: " + rubros + ".";
                 InterfazUtils.ThrowBusinessException(error);
             }

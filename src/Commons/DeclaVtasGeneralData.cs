@@ -48,9 +48,8 @@ namespace MileLio.InterfacesShopping.Commons
             FechaEmisionStr = factura.FechaDocumento.ToString(Constants.FORMATO_FECHA);
             CodigoMoneda = InterfazUtils.ConvertFromMonedaMilelio(factura.MonedaCodigo);
             CodigoCFE = factura.GetTipoCFE();
-            // A rate below 1 with a USD quote set gives 1. In every other case CotizacionUSD is
-            // cast, which throws when it is null.
-            Cotizacion = factura.ValorCotizacion < 1 && factura.CotizacionUSD != null ? 1 : (decimal)factura.CotizacionUSD;
+            // A rate below 1, or no USD quote set, gives 1. Otherwise the USD quote is used.
+            Cotizacion = factura.ValorCotizacion < 1 || factura.CotizacionUSD == null ? 1 : (decimal)factura.CotizacionUSD;
 
             // Peso invoices are not converted. Other currencies are multiplied by the rate.
             decimal cotizacionParaML = CodigoMoneda.Equals(Constants.COD_MONEDA_PESOS) ? 1 : Cotizacion;

@@ -31,15 +31,15 @@ namespace MileLio.InterfacesShopping.InterfazCommons
         }
         /// <summary>
         /// States 0 and 1 count as reported. State 2 counts as reported only when the message says
-        /// the record already exists. Throws if Estado, or Mensaje under state 2, is null, so check
-        /// EsValida first.
+        /// the record already exists; a missing message does not. Throws if Estado is null, so
+        /// check EsValida first.
         /// </summary>
         public bool Reportada()
         {
             return Estado.Equals("0") ||
                    Estado.Equals("1") ||
-                   (Estado.Equals("2") && (Mensaje.ToLower().Contains("ya fue recibido para el rut") ||
-                                           Mensaje.ToLower().Contains("ya existe un registro con el id")));
+                   (Estado.Equals("2") && ((Mensaje ?? "").ToLower().Contains("ya fue recibido para el rut") ||
+                                           (Mensaje ?? "").ToLower().Contains("ya existe un registro con el id")));
         }
         public override string ToString()
         {

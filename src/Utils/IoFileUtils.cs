@@ -13,6 +13,7 @@ namespace MileLio.InterfacesShopping.Utils
             if (requestHelper == null)
             {
                 LogHelper.LogInterfaceMessage("No se pudo generar el archivo Json con la respuesta. Error: Respuesta nula");
+                return;
             }
 
             try

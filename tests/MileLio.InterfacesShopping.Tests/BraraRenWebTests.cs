@@ -46,15 +46,18 @@ namespace MileLio.InterfacesShopping.Tests
         {
             var ex = Assert.Throws<BusinessException>(() => Report(new InterfazBraraRenWEB(), Parameters(rut: "214444440012"), Venta()));
 
-            Assert.EndsWith("No se encontro el Nro de Contrato para el Usuario tienda1", ex.Message);
+            Assert.Equal(("No se encontro el Nro de Contrato para el Usuario tienda1", ExceptionType.ErrorDeComunicacion), (ex.Message, ex.Tipo));
         }
 
-        [Fact]
-        public void A_default_rubro_not_enabled_for_the_contract_is_refused()
+        [Theory]
+        [InlineData("213333330015", "20", "El rubro 20 no esta habilitado. Rubros habilitados: 10.")]
+        [InlineData("215555550019", "10", "El rubro 10 no esta habilitado. Rubros habilitados: .")]
+        public void A_default_rubro_not_enabled_for_the_contract_is_refused(string rut, string rubro, string message)
         {
-            var ex = Assert.Throws<BusinessException>(() => Report(new InterfazBraraRenWEB(), Parameters(rubro: "20"), Venta()));
+            var ex = Assert.Throws<BusinessException>(() => Report(new InterfazBraraRenWEB(), Parameters(rut, rubro), Venta()));
 
-            Assert.EndsWith("El rubro 20 no esta habilitado. Rubros habilitados: 10.", ex.Message);
+            Assert.EndsWith(message, ex.Message);
+            Assert.Equal(ExceptionType.WithoutRetry, ex.Tipo);
         }
 
         [Fact]

@@ -80,6 +80,16 @@ namespace MileLio.InterfacesShopping.Tests
         }
 
         [Fact]
+        public void A_sale_without_a_USD_quote_is_declared_at_rate_1()
+        {
+            var venta = Venta();
+            venta.Factura.CotizacionUSD = null;
+
+            Assert.StartsWith("701 | ", Report(new InterfazVellabex(), Parameters() + "|;|Secuencial=700", venta));
+            Assert.Equal("1.00", Mall.Server.Declaraciones.Last().Descendants().First(x => x.Name.LocalName == "TipodeCambio").Value);
+        }
+
+        [Fact]
         public void A_factura_reported_before_is_declared_again_with_its_number_and_gets_the_first_identificador()
         {
             var venta = Venta();
