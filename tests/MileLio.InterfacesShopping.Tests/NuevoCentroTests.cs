@@ -1,5 +1,8 @@
 using MileLio.Commons.Exceptions;
+using MileLio.Commons.Interfaces;
 using MileLio.InterfacesShopping.NuevoCentro;
+using System;
+using System.Globalization;
 using System.Linq;
 using Xunit;
 
@@ -24,6 +27,35 @@ namespace MileLio.InterfacesShopping.Tests
             Assert.Equal("0001234", (string)ticket["nropuntodeventa"]);
             Assert.Equal("B", (string)ticket["tipofactura"]);
             Assert.Equal(2, ticket["items"].Count());
+            Assert.Equal(("2", "366.00"), ((string)ticket["items"][0]["cantidad"], (string)ticket["items"][0]["importe_unitario"]));
+            Assert.Equal(new[] { "OTRO", "TARJETA" }, ticket["mediosdepago"].Select(x => (string)x["tipo"]));
+        }
+
+        [Fact]
+        public void A_machine_in_Buenos_Aires_with_its_culture_sends_invariant_quantities_and_the_time_in_UTC()
+        {
+            var venta = Venta();
+            venta.Factura.Lineas[1].Cantidad = 0.5m;
+            venta.Factura.MediosPago[0].TipoMPago = TipoMPago.ConNotaCredito;
+            var (culture, tz) = (CultureInfo.CurrentCulture, Environment.GetEnvironmentVariable("TZ"));
+            Environment.SetEnvironmentVariable("TZ", "America/Argentina/Buenos_Aires");
+            TimeZoneInfo.ClearCachedData();
+            CultureInfo.CurrentCulture = new CultureInfo("es-AR");
+            try
+            {
+                Report(new InterfazNuevoCentroARG(), Parameters, venta);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+                Environment.SetEnvironmentVariable("TZ", tz);
+                TimeZoneInfo.ClearCachedData();
+            }
+
+            var ticket = Mall.Server.TicketsNuevoCentro.Last();
+            Assert.Equal(new DateTime(2026, 12, 14, 13, 30, 0), (DateTime)ticket["fechacomprobante"]);
+            Assert.Equal(("0.5", "976.00"), ((string)ticket["items"][1]["cantidad"], (string)ticket["items"][1]["importe_unitario"]));
+            Assert.Equal("OTRO", (string)ticket["mediosdepago"][0]["tipo"]);
         }
 
         [Fact]

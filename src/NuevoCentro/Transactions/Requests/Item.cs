@@ -7,7 +7,7 @@ namespace MileLio.InterfacesShopping.NuevoCentro.Transactions.Requests
 {
     /// <summary>
     /// One ticket line. Amounts are formatted as strings with two decimals and '.' as the
-    /// separator, whatever the machine's culture.
+    /// separator, whatever the machine's culture; so is the quantity, without fixed decimals.
     /// </summary>
     public class Item
     {
@@ -22,12 +22,10 @@ namespace MileLio.InterfacesShopping.NuevoCentro.Transactions.Requests
 
         public Item(IFacturaLinea linea)
         {
-            // Uses the current culture, so a fractional quantity may be written with ',' as the
-            // separator.
-            this.Cantidad = linea.Cantidad.ToString();
+            this.Cantidad = linea.Cantidad.ToString(CultureInfo.InvariantCulture);
             // The description is cut to at most 50 characters.
             this.Descripcion = StringUtils.LimitMaxLength(linea.TextoLinea, 50, true);
-            this.ImporteUnitario = linea.TotalLinea.ToString("F2", CultureInfo.InvariantCulture);
+            this.ImporteUnitario = (linea.TotalLinea / linea.Cantidad).ToString("F2", CultureInfo.InvariantCulture);
             this.Iva = linea.Impuesto.ToString("F2", CultureInfo.InvariantCulture);
         }
     }

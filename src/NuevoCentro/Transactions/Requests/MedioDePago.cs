@@ -33,7 +33,7 @@ namespace MileLio.InterfacesShopping.NuevoCentro.Transactions.Requests
         {
             switch (tipoMedioPago)
             {
-                case TipoMPago.ConNotaCredito:
+                case TipoMPago.TarjetaCredito:
                     return "TARJETA";
 
                 case TipoMPago.Contado:

@@ -50,10 +50,9 @@ namespace MileLio.InterfacesShopping.NuevoCentro.Transactions.Requests
             this.APIKey = apiKey;
             this.NroTicket = $"{factura.NumeroInterno}";
             this.Importe = factura.TotalFinalIVAIncl.ToString("F2", CultureInfo.InvariantCulture);
-            // The local date and time is written with a literal 'Z' and no UTC conversion, and the
-            // 'T' and 'Z' follow the current culture's formatting. For example, 14:05 local time
-            // is sent as "2024-03-01T14:05:00Z".
-            this.Fecha = factura.FechaDocumento.ToString("yyyy-MM-ddTHH:mm:ssZ");
+            // The local date and time is converted to UTC and written with a literal 'Z'. For
+            // example, 14:05 local time in Buenos Aires is sent as "2024-03-01T17:05:00Z".
+            this.Fecha = factura.FechaDocumento.ToUniversalTime().ToString("yyyy-MM-ddTHH:mm:ssZ");
             // Spaces, dots and dashes are removed from the branch tax ID.
             this.Comercio = StringUtils.QuitSpaces_Dots_Dash(factura.NroRegImpositivoSucursal);
             this.NroPV = nroPV;
