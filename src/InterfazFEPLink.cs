@@ -208,7 +208,8 @@ namespace MileLio.InterfacesShopping
                     bind.OpenTimeout = TimeSpan.FromMinutes(1);
                     bind.ReceiveTimeout = TimeSpan.FromMinutes(10);
                     bind.SendTimeout = TimeSpan.FromMinutes(1);
-                    bind.Security.Mode = System.ServiceModel.BasicHttpSecurityMode.None;
+                    bind.Security.Mode = endPointURL.StartsWith("https:", StringComparison.OrdinalIgnoreCase) ? BasicHttpSecurityMode.Transport : BasicHttpSecurityMode.None;
+                    bind.Security.Transport.ClientCredentialType = HttpClientCredentialType.Certificate;
                     var endpoint = new System.ServiceModel.EndpointAddress(endPointURL);
 
                     var execute = new MileLio.InterfacesShopping.SoltaNiaWebService.WSVentasCertificadasSoapPortClient(bind,endpoint);
@@ -365,7 +366,7 @@ namespace MileLio.InterfacesShopping
 
         private string GetDecimal(decimal value)
         {
-            return StringUtils.PadLeftWithNull(StringUtils.FormatString("{0:0.00}", value).Replace(".", "").Replace(",", ""), 13, '0');
+            return (value < 0 ? "-" : "") + StringUtils.PadLeftWithNull(StringUtils.FormatString("{0:0.00}", Math.Abs(value)).Replace(".", "").Replace(",", ""), value < 0 ? 12 : 13, '0');
         }
 
 

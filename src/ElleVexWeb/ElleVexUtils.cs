@@ -107,8 +107,8 @@ namespace MileLio.InterfacesShopping.ElleVexWeb
         private static string GetDecimal(decimal value)
         {
             // Writes the amount with two decimals and no separator, zero-padded to 13: 1234.5
-            // becomes "0000000123450". A minus sign stays in the text.
-            return StringUtils.PadLeftWithNull(StringUtils.FormatString("{0:0.00}", value).Replace(".", "").Replace(",", ""), 13, '0');
+            // becomes "0000000123450". A negative amount keeps its minus sign first: "-000000123450".
+            return (value < 0 ? "-" : "") + StringUtils.PadLeftWithNull(StringUtils.FormatString("{0:0.00}", Math.Abs(value)).Replace(".", "").Replace(",", ""), value < 0 ? 12 : 13, '0');
         }
         private int GetNextSecuencial(DbConnection connection)
         {

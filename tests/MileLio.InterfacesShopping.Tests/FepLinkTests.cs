@@ -88,6 +88,7 @@ namespace MileLio.InterfacesShopping.Tests
             venta.Factura.TipoDocumentoEsDevolucion = true;
             venta.Factura.MediosPago[1].TipoMPago = TipoMPago.TarjetasCredito;
             venta.Factura.MediosPago.Add(new FacturaMedioPago { TipoMPago = TipoMPago.TarjetasCredito, TarjetaCreditoCodigo = "OCA", Monto = 1 });
+            venta.Factura.MediosPago.Add(new FacturaMedioPago { TipoMPago = TipoMPago.Efectivo, TipoMedioPagoCodigo = "NC", Monto = -12.5m });
             string devolucion = ElleVexUtils.GenerateDataLineCU(venta.Factura, false, 9, "12", Mapeos(venta.MapeosMediosPago));
 
             Assert.Equal("2" + "0012" + "0003" + "20261214103000" + "20261214103000" + " A" + "00004521" + "C" + "P", venta1.Substring(0, 49));
@@ -95,7 +96,7 @@ namespace MileLio.InterfacesShopping.Tests
             Assert.Equal("000000005000017" + "000000007200017" + "000000000000000", venta1.Substring(137, 45));
             Assert.Equal('D', rollback[47]);
             Assert.Equal('D', devolucion[47]);
-            Assert.Equal("000000007200005" + "000000000010090", devolucion.Substring(152, 30));
+            Assert.Equal("000000007200005" + "000000000010090" + "-00000000125017", devolucion.Substring(152, 45));
 
             venta.Factura.MonedaCodigo = "EUR";
             Assert.Throws<ErrorDeProgramacionException>(() => ElleVexUtils.GenerateDataLineCU(venta.Factura, false, 1, "12", Mapeos(venta.MapeosMediosPago)));
