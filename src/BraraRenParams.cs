@@ -1,4 +1,4 @@
-﻿using MileLio.Commons.Exceptions;
+using MileLio.Commons.Exceptions;
 using MileLio.Commons.Interfaces;
 using MileLio.Commons.Properties;
 using MileLio.Commons.Utils;
