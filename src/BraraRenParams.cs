@@ -59,7 +59,7 @@ namespace MileLio.InterfacesShopping
             // Cached values are reused only when both the company code and the contract number are
             // present. If either is missing, the SOAP query by RUT runs again.
             if (String.IsNullOrWhiteSpace(ApplicationHelper.CodEmpresaInterfaz) || !ApplicationHelper.NroContratoInterfaz.HasValue)
-                LoadWSParamas();
+                LoadWSParams();
             else
             {
                 CodigoEmpresa = ApplicationHelper.CodEmpresaInterfaz;
@@ -96,7 +96,7 @@ namespace MileLio.InterfacesShopping
         /// Queries the web service by RUT. It always stores the company code, and looks up the
         /// contract number only when none is set yet.
         /// </summary>
-        private void LoadWSParamas()
+        private void LoadWSParams()
         {
             try
             {
@@ -152,7 +152,7 @@ namespace MileLio.InterfacesShopping
                 if (!HttpStatusCode.OK.Equals(restResponseReq.StatusCode))
                     throw new BusinessException("El WS de Consulta de Datos Adicionales no retornó datos", ExceptionType.ErrorDeComunicacion);
 
-                List<String> allRubros = SoapManagerUtils.GetMValueFromResponse(restResponseReq.Content, "R_CodigoRubro");
+                List<String> allRubros = SoapManagerUtils.GetValuesFromResponse(restResponseReq.Content, "R_CodigoRubro");
                 ApplicationHelper.RubrosInterfaz = allRubros.ToArray();
             }
             catch (EndpointNotFoundException enex) { throw new BusinessException("No se pudo obtener una conexión al Servidor. Verifique que tiene conexión a Internet." + Environment.NewLine + "Información Adicional: " + enex.Message, ExceptionType.Validation); }

@@ -32,7 +32,7 @@ namespace MileLio.InterfacesShopping
         public abstract string EndPointURL { get; }
         public abstract string CodeName { get; }
 
-        public const string MonedaCod_PesoUsuguayo = "UYU";
+        public const string MonedaCod_PesoUruguayo = "UYU";
         public const string MonedaCod_Dolar = "USD";
 
         private static string certPath { get; set; }
@@ -356,7 +356,7 @@ namespace MileLio.InterfacesShopping
 
         private string ConvertFromMonedaMilelio(string MileLioMonedaCode)
         {
-            if (MileLioMonedaCode == MonedaCod_PesoUsuguayo)
+            if (MileLioMonedaCode == MonedaCod_PesoUruguayo)
                 return "P";
             else if (MileLioMonedaCode == MonedaCod_Dolar)
                 return "D";

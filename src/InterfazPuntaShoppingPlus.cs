@@ -28,7 +28,7 @@ namespace MileLio.InterfacesShopping
         private string LocalFisico;
         private string Rubro;
 
-        public const string MonedaCod_PesoUsuguayo = "UYU";
+        public const string MonedaCod_PesoUruguayo = "UYU";
         public const string MonedaCod_Dolar = "USD";
 
         public string CodeName
@@ -164,7 +164,7 @@ namespace MileLio.InterfacesShopping
         private string ConvertFromMonedaMilelio(string MileLioMonedaCode)
         {
             // Only UYU and USD are mapped. Any other currency throws.
-            if (MileLioMonedaCode == MonedaCod_PesoUsuguayo) return "0";
+            if (MileLioMonedaCode == MonedaCod_PesoUruguayo) return "0";
             else if (MileLioMonedaCode == MonedaCod_Dolar) return "1";
 
             else throw new ErrorDeProgramacionException(StringUtils.FormatString("No se pudo mapear la moneda {0} para enviarla a la interfaz de Punta Shopping", MileLioMonedaCode));

@@ -89,7 +89,7 @@ namespace MileLio.InterfacesShopping
             return result;
         }
 
-        internal static List<string> GetMValueFromResponse(string response, string valueName)
+        internal static List<string> GetValuesFromResponse(string response, string valueName)
         {
             XmlDocument xmlDoc = new XmlDocument();
             xmlDoc.LoadXml(response);

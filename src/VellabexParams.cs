@@ -27,7 +27,7 @@ namespace MileLio.InterfacesShopping
         public string CodigoEmpresa { get; set; }
         public string DescripcionContrato { get; set; }
         public string[] Rubroshabilitados { get; set; }
-        public RDet WSConsxRUTCobtratoResponse { get; set; }
+        public RDet WSConsxRUTContratoResponse { get; set; }
 
         /// <summary>
         /// Order matters: parameters are parsed, then the contract is loaded, then categories
@@ -71,7 +71,7 @@ namespace MileLio.InterfacesShopping
 
             // Cargar los datos obtenidos por WS
             if (string.IsNullOrWhiteSpace(ApplicationHelper.CodEmpresaInterfaz) || !ApplicationHelper.NroContratoInterfaz.HasValue)
-                LoadWSParamas();
+                LoadWSParams();
             else
             {
                 CodigoEmpresa = ApplicationHelper.CodEmpresaInterfaz;
@@ -101,7 +101,7 @@ namespace MileLio.InterfacesShopping
         /// Calls the lookup-by-RUT service and picks the active contract; every failure is rethrown
         /// as a business exception.
         /// </summary>
-        private void LoadWSParamas()
+        private void LoadWSParams()
         {
             try
             {
@@ -115,13 +115,13 @@ namespace MileLio.InterfacesShopping
                 var wsResponse = VellabexSoapManager.GetInstance().GetContratos(result.Content);
                 if (wsResponse == null) throw new BusinessException("SoapManager.GetContratos no retorno datos.");
 
-                WSConsxRUTCobtratoResponse = GetContrato(wsResponse);
-                if (WSConsxRUTCobtratoResponse == null) throw new BusinessException("No se encontraron contratos activos.");
+                WSConsxRUTContratoResponse = GetContrato(wsResponse);
+                if (WSConsxRUTContratoResponse == null) throw new BusinessException("No se encontraron contratos activos.");
 
                 // A contract number already set by the base class is kept; otherwise the service's
                 // number is used and cached.
                 if (NumeroContrato <= 0)
-                    ApplicationHelper.NroContratoInterfaz = NumeroContrato = WSConsxRUTCobtratoResponse.RNumerodeContrato;
+                    ApplicationHelper.NroContratoInterfaz = NumeroContrato = WSConsxRUTContratoResponse.RNumerodeContrato;
             }
             catch (EndpointNotFoundException ex)
             {
@@ -158,7 +158,7 @@ namespace MileLio.InterfacesShopping
 
         /// <summary>
         /// Skips the service when a non-empty category list is already cached. Needs
-        /// WSConsxRUTCobtratoResponse, which is null when the contract came from the cache.
+        /// WSConsxRUTContratoResponse, which is null when the contract came from the cache.
         /// </summary>
         private void LoadRubrosHabilitados()
         {
@@ -168,7 +168,7 @@ namespace MileLio.InterfacesShopping
                     return;
 
                 string body = VellabexSoapManager.GetInstance().
-                    GetWSConsxCont(RUT, CodigoShopping, NumeroContrato.ToString(), WSConsxRUTCobtratoResponse.RCodigoShopping);
+                    GetWSConsxCont(RUT, CodigoShopping, NumeroContrato.ToString(), WSConsxRUTContratoResponse.RCodigoShopping);
 
                 var soapRequestHelper = new SoapRequestHelper(Usuario, Password, EndpointType.DATOS_POR_CONTRATO, CodigoShopping, body, ParametrosValues.EXEC_PROG_AFTER_FACTURA_Vellabex);
                 var result = SoapManagerUtils.ExecuteSoapCall(soapRequestHelper);
@@ -178,7 +178,7 @@ namespace MileLio.InterfacesShopping
 
                 // Collects every R_CodigoRubro value in the response; an empty result is cached
                 // and retried on the next construction.
-                List<string> rubros = SoapManagerUtils.GetMValueFromResponse(result.Content, "R_CodigoRubro");
+                List<string> rubros = SoapManagerUtils.GetValuesFromResponse(result.Content, "R_CodigoRubro");
 
                 ApplicationHelper.RubrosInterfaz = rubros.ToArray();
             }

@@ -11,7 +11,7 @@ namespace MileLio.InterfacesShopping.ElleVexWeb
 {
     public class ElleVexUtils
     {
-        public const string MonedaCod_PesoUsuguayo = "UYU";
+        public const string MonedaCod_PesoUruguayo = "UYU";
         public const string MonedaCod_Dolar = "USD";
         /// <summary>
         /// Builds one fixed-width record that must come out at exactly 227 characters, otherwise it
@@ -96,7 +96,7 @@ namespace MileLio.InterfacesShopping.ElleVexWeb
         /// </summary>
         private static string ConvertFromMonedaMilelio(string MileLioMonedaCode)
         {
-            if (MileLioMonedaCode == MonedaCod_PesoUsuguayo)
+            if (MileLioMonedaCode == MonedaCod_PesoUruguayo)
                 return "P";
             else if (MileLioMonedaCode == MonedaCod_Dolar)
                 return "D";

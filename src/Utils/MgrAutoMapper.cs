@@ -14,7 +14,7 @@ namespace MileLio.InterfacesShopping.Utils
                 cfg.CreateMap<BraraRenParams, SoapManagerParams>().ReverseMap();
                 // RCodigoShopping comes from the nested contract response. ReverseMap also allows
                 // mapping back.
-                cfg.CreateMap<VellabexParams, SoapManagerParams>().ForMember(dest => dest.RCodigoShopping, opt => opt.MapFrom(src => src.WSConsxRUTCobtratoResponse.RCodigoShopping)).ReverseMap();
+                cfg.CreateMap<VellabexParams, SoapManagerParams>().ForMember(dest => dest.RCodigoShopping, opt => opt.MapFrom(src => src.WSConsxRUTContratoResponse.RCodigoShopping)).ReverseMap();
             });
 
             mapper = mapperConfiguration.CreateMapper();

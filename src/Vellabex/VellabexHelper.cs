@@ -19,11 +19,11 @@ namespace MileLio.InterfacesShopping.Vellabex
             switch (type)
             {
                 case EndpointType.DATOS_POR_RUT:
-                    url = GetDatorPorRUTEndpoint(shoppingCode);
+                    url = GetDatosPorRUTEndpoint(shoppingCode);
                     break;
 
                 case EndpointType.DATOS_POR_CONTRATO:
-                    url = GetDatorPorContratoEndpoint(shoppingCode);
+                    url = GetDatosPorContratoEndpoint(shoppingCode);
                     break;
 
                 case EndpointType.VENTAS_LOCATARIOS:
@@ -35,7 +35,7 @@ namespace MileLio.InterfacesShopping.Vellabex
             return url;
         }
 
-        private static string GetDatorPorRUTEndpoint(string shoppingCode)
+        private static string GetDatosPorRUTEndpoint(string shoppingCode)
         {
             string serviceEndpointURL = string.Empty;
 
@@ -96,7 +96,7 @@ namespace MileLio.InterfacesShopping.Vellabex
             return serviceEndpointURL;
         }
 
-        private static string GetDatorPorContratoEndpoint(string shoppingCode)
+        private static string GetDatosPorContratoEndpoint(string shoppingCode)
         {
             string serviceEndpointURL = string.Empty;
 
