@@ -5,6 +5,7 @@ using MileLio.Commons.Utils;
 using MileLio.InterfacesShopping.Enumeration;
 using MileLio.InterfacesShopping.BraraRenWeb;
 using MileLio.InterfacesShopping.SoapManager;
+using MileLio.InterfacesShopping.Utils;
 using RestSharp;
 using System;
 using System.Collections.Generic;
@@ -31,7 +32,7 @@ namespace MileLio.InterfacesShopping
         /// against the enabled list before the sequence number is taken.
         /// </summary>
         public BraraRenParams(string parameters, DbConnection connection, IFactura factura)
-            : base(parameters, factura, connection, "PROPIEDAD_SUCURSAL_PC_SECUENCIAL", "PC_SECUENCIAL")
+            : base(parameters, factura, connection, Constants.INTERFAZ_PROP_PC_SECUENCIAL, Constants.INTERFAZ_PC_SECUENCIAL)
         {
             string sError = String.Empty;
             string[] x = parameters.Split(new string[] { "|;|" }, StringSplitOptions.RemoveEmptyEntries);
@@ -109,13 +110,13 @@ namespace MileLio.InterfacesShopping
                 if (!HttpStatusCode.OK.Equals(restResponseReq.StatusCode))
                     throw new BusinessException("El WS de Consulta de Parámetros no retornó datos", ExceptionType.ErrorDeComunicacion);
 
-                string sCodEmpresa = SoapManagerUtils.GetValueFromResponse(restResponseReq.Content, "R_CodigoEmpresa");
+                string sCodEmpresa = SoapManagerUtils.GetValueFromResponse(restResponseReq.Content, Constants.XML_TAG_COD_EMPRESA);
                 ApplicationHelper.CodEmpresaInterfaz = CodigoEmpresa = sCodEmpresa;
 
                 // A contract number already set to a positive value is kept as it is.
                 if (NumeroContrato <= 0)
                 {
-                    var allContratos = SoapManagerUtils.GetKeyValuePairFromResponse(restResponseReq.Content, "R_Descripcioncontrato", "R_NumerodeContrato");
+                    var allContratos = SoapManagerUtils.GetKeyValuePairFromResponse(restResponseReq.Content, Constants.XML_TAG_DESC_CONTRATO, Constants.XML_TAG_NRO_CONTRATO);
 
                     if (allContratos == null || allContratos.Count == 0) throw new BusinessException("No se encontro el Nro de Contrato para el Usuario " + Usuario, ExceptionType.ErrorDeComunicacion);
 
@@ -152,7 +153,7 @@ namespace MileLio.InterfacesShopping
                 if (!HttpStatusCode.OK.Equals(restResponseReq.StatusCode))
                     throw new BusinessException("El WS de Consulta de Datos Adicionales no retornó datos", ExceptionType.ErrorDeComunicacion);
 
-                List<String> allRubros = SoapManagerUtils.GetValuesFromResponse(restResponseReq.Content, "R_CodigoRubro");
+                List<String> allRubros = SoapManagerUtils.GetValuesFromResponse(restResponseReq.Content, Constants.XML_TAG_RUBRO);
                 ApplicationHelper.RubrosInterfaz = allRubros.ToArray();
             }
             catch (EndpointNotFoundException enex) { throw new BusinessException("No se pudo obtener una conexión al Servidor. Verifique que tiene conexión a Internet." + Environment.NewLine + "Información Adicional: " + enex.Message, ExceptionType.Validation); }

@@ -373,17 +373,17 @@ namespace MileLio.InterfacesShopping
         private int GetNextSecuencial(DbConnection connection)
         {
             var sucID = ApplicationHelper.GetLoggedSucursalID().ID;
-            String nextNumberStr = ApplicationHelper.GetPropiedadSucursal("PROPIEDAD_SUCURSAL_PTA_CARRETAS_SECUENCIAL", sucID, null, false, connection);
+            String nextNumberStr = ApplicationHelper.GetPropiedadSucursal(SoltaNiaWebParams.INTERFAZ_PROP_PTA_CARRETAS_SECUENCIAL, sucID, null, false, connection);
             if (nextNumberStr == null)
             {
-                nextNumberStr = ApplicationHelper.GetConfigDB("PTA_CARRETAS_SECUENCIAL", connection) ?? "0";
+                nextNumberStr = ApplicationHelper.GetConfigDB(SoltaNiaWebParams.INTERFAZ_PTA_CARRETAS_SECUENCIAL, connection) ?? "0";
             }
 
 
             int nextNumberInt = int.Parse(nextNumberStr);
             nextNumberInt = nextNumberInt + 1;
 
-            ApplicationHelper.SavePropiedadSucursal("PROPIEDAD_SUCURSAL_PTA_CARRETAS_SECUENCIAL", nextNumberInt.ToString(),
+            ApplicationHelper.SavePropiedadSucursal(SoltaNiaWebParams.INTERFAZ_PROP_PTA_CARRETAS_SECUENCIAL, nextNumberInt.ToString(),
                 sucID, null, connection);
 
             return nextNumberInt;

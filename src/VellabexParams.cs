@@ -35,8 +35,8 @@ namespace MileLio.InterfacesShopping
         /// sequence number taken.
         /// </summary>
         public VellabexParams(string parameters, DbConnection connection, IFactura factura)
-            : base(parameters, factura, connection, "INTERFAZ_PROP_VELLABEX_SECUENCIAL"
-            , "VELLABEX_SECUENCIAL")
+            : base(parameters, factura, connection, Constants.INTERFAZ_PROP_VELLABEX_SECUENCIAL
+            , Constants.INTERFAZ_VELLABEX_SECUENCIAL)
         {
             string error = string.Empty;
 
@@ -178,7 +178,7 @@ namespace MileLio.InterfacesShopping
 
                 // Collects every R_CodigoRubro value in the response; an empty result is cached
                 // and retried on the next construction.
-                List<string> rubros = SoapManagerUtils.GetValuesFromResponse(result.Content, "R_CodigoRubro");
+                List<string> rubros = SoapManagerUtils.GetValuesFromResponse(result.Content, Constants.XML_TAG_RUBRO);
 
                 ApplicationHelper.RubrosInterfaz = rubros.ToArray();
             }

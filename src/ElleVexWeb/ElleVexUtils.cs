@@ -1,6 +1,7 @@
 using MileLio.Commons.Exceptions;
 using MileLio.Commons.Interfaces;
 using MileLio.Commons.Utils;
+using MileLio.InterfacesShopping.Utils;
 using System;
 using System.Collections.Generic;
 using System.Data.Common;
@@ -116,11 +117,11 @@ namespace MileLio.InterfacesShopping.ElleVexWeb
             // value is saved back before returning, so every call uses up one number.
             long? sucursalId = ApplicationHelper.GetLoggedSucursalID().ID;
             long? posId = null;
-            var secuencial = ApplicationHelper.GetPropiedadSucursal("PROPIEDAD_SUCURSAL_PTA_CARRETAS_SECUENCIAL", sucursalId, posId, false, connection) ?? ApplicationHelper.GetConfigDB("PTA_CARRETAS_SECUENCIAL", connection) ?? "0";
+            var secuencial = ApplicationHelper.GetPropiedadSucursal(SoltaNiaWebParams.INTERFAZ_PROP_PTA_CARRETAS_SECUENCIAL, sucursalId, posId, false, connection) ?? ApplicationHelper.GetConfigDB(SoltaNiaWebParams.INTERFAZ_PTA_CARRETAS_SECUENCIAL, connection) ?? "0";
             // Throws if the stored value is not an integer.
             int nextSecuencial = int.Parse(secuencial);
             ++nextSecuencial;
-            ApplicationHelper.SavePropiedadSucursal("PROPIEDAD_SUCURSAL_PTA_CARRETAS_SECUENCIAL", nextSecuencial.ToString(), sucursalId, posId, connection);
+            ApplicationHelper.SavePropiedadSucursal(SoltaNiaWebParams.INTERFAZ_PROP_PTA_CARRETAS_SECUENCIAL, nextSecuencial.ToString(), sucursalId, posId, connection);
             return nextSecuencial;
         }
 
@@ -152,7 +153,7 @@ namespace MileLio.InterfacesShopping.ElleVexWeb
                         }
                     default:
                         {
-                            codigoRetorno = "17";
+                            codigoRetorno = Constants.BRARAREN_DEFAULT_MEDIO_PAGO;
                             break;
                         }
                 }

@@ -1,4 +1,5 @@
 using MileLio.InterfacesShopping.SoapManager;
+using MileLio.InterfacesShopping.Utils;
 
 namespace MileLio.InterfacesShopping.InterfazCommons
 {
@@ -20,9 +21,9 @@ namespace MileLio.InterfacesShopping.InterfazCommons
         }
         public ReporteFacturaResponse(string soapResponseContent)
         {
-            Estado = SoapManagerUtils.GetValueFromResponse(soapResponseContent, "estado");
-            Identificador = SoapManagerUtils.GetValueFromResponse(soapResponseContent, "identificador");
-            Mensaje = SoapManagerUtils.GetValueFromResponse(soapResponseContent, "mensaje");
+            Estado = SoapManagerUtils.GetValueFromResponse(soapResponseContent, Constants.RESP_ESTADO);
+            Identificador = SoapManagerUtils.GetValueFromResponse(soapResponseContent, Constants.RESP_IDENTIFICADOR);
+            Mensaje = SoapManagerUtils.GetValueFromResponse(soapResponseContent, Constants.RESP_MENSAJE);
         }
 
         public bool EsValida()
@@ -36,9 +37,9 @@ namespace MileLio.InterfacesShopping.InterfazCommons
         /// </summary>
         public bool Reportada()
         {
-            return Estado.Equals("0") ||
-                   Estado.Equals("1") ||
-                   (Estado.Equals("2") && ((Mensaje ?? "").ToLower().Contains("ya fue recibido para el rut") ||
+            return Estado.Equals(Constants.INTERFAZ_COD_RESPUESTA_OK) ||
+                   Estado.Equals(Constants.INTERFAZ_COD_RESPUESTA_YAREPORTADO) ||
+                   (Estado.Equals(Constants.INTERFAZ_COD_RESPUESTA_ERROR) && ((Mensaje ?? "").ToLower().Contains("ya fue recibido para el rut") ||
                                            (Mensaje ?? "").ToLower().Contains("ya existe un registro con el id")));
         }
         public override string ToString()

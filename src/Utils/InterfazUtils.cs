@@ -16,8 +16,8 @@ namespace MileLio.InterfacesShopping.Utils
         {
             // Only "UYU" and "USD" pass through, compared case-sensitively. Anything else, null
             // included, is reported and thrown as a validation error.
-            if (MileLioMonedaCode == "UYU") return "UYU";
-            if (MileLioMonedaCode == "USD") return "USD";
+            if (MileLioMonedaCode == Constants.COD_MONEDA_PESOS) return Constants.COD_MONEDA_PESOS;
+            if (MileLioMonedaCode == Constants.COD_MONEDA_DOLARES) return Constants.COD_MONEDA_DOLARES;
 
             string errorMessage = $"No se pudo mapear la moneda {MileLioMonedaCode} para enviarla a la interfaz.";
             ErrorReporter.ReportError(errorMessage, "ERROR: Interfaz de Ventas Shopping - Mapeo de Moneda");
