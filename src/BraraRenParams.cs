@@ -35,7 +35,6 @@ namespace MileLio.InterfacesShopping
             : base(parameters, factura, connection, Constants.INTERFAZ_PROP_PC_SECUENCIAL, Constants.INTERFAZ_PC_SECUENCIAL)
         {
             string sError = String.Empty;
-            string[] x = parameters.Split(new string[] { "|;|" }, StringSplitOptions.RemoveEmptyEntries);
 
             // A blank parameter string is rejected, and the message lists every parameter
             // expected.

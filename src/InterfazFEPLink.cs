@@ -131,8 +131,7 @@ namespace MileLio.InterfacesShopping
             {
                 retorno = SendMessageWebService(data,usuario ,clave, CodeName, EndPointURL);
 
-                var response = retorno.Substring(2).Replace("\n", "").Replace("\r", "");
-                retorno = response;
+                retorno = retorno.Substring(2).Replace("\n", "").Replace("\r", "");
 
                 try
                 {
@@ -169,8 +168,6 @@ namespace MileLio.InterfacesShopping
             {
                 string Ticket = null;
 
-                RSACryptoServiceProvider rsa = new RSACryptoServiceProvider(2048);
-                String currentDir = AppDomain.CurrentDomain.BaseDirectory;
                 RSACryptoServiceProvider RSACrypId = (RSACryptoServiceProvider)Certificado.PrivateKey;
 
                 SHA1Managed sha1Man = new SHA1Managed();
@@ -510,7 +507,6 @@ namespace MileLio.InterfacesShopping
             ASCIIEncoding ascii = new ASCIIEncoding();
 
             // Hash and return 
-            StringBuilder sb = new StringBuilder();
             return sha1Hash.ComputeHash(ascii.GetBytes(str));
         }
 

@@ -137,7 +137,7 @@ namespace MileLio.InterfacesShopping
                     mp.serie_medio_pago = "0";
                     mp.codigo_medio_pago = tipoMedioPago;
                     mp.importe_medio_pago =  monto.Replace(',', '.');
-                    mp.numero_pagos =  mNumeroPagos.ToString();
+                    mp.numero_pagos =  mNumeroPagos;
 
                     ventaToReport.medios_pago.Add(mp);
                 }
@@ -279,15 +279,15 @@ namespace MileLio.InterfacesShopping
                         break;
                     case ModoTipoDocumento.eRemito:
                         if (!TipoDocumentoEsDevolucion)
-                            CFECode = (short)121;
+                            CFECode = 121;
                         else
-                            CFECode = (short)122;
+                            CFECode = 122;
                         break;
                     case ModoTipoDocumento.Cfe_contingencia:
                         if (!TipoDocumentoEsDevolucion)
-                            CFECode = (short)221;
+                            CFECode = 221;
                         else
-                            CFECode = (short)222;
+                            CFECode = 222;
                         break;
                     default:
                         throw new ErrorDeProgramacionException(StringUtils.FormatString("No se entontró el Tipo de CFE para el Modo: {0}", TipoDocumentoModo));
