@@ -29,7 +29,7 @@ namespace MileLio.InterfacesShopping.NuevoCentro.Helpers
         }
 
         /// <summary>
-        /// Not called anywhere in the shown code, so the key travels only inside the JSON body.
+        /// Nothing calls it, so the key travels only inside the JSON body.
         /// </summary>
         private static void AddDefaultRequestHeaders(string apiKey)
         {
