@@ -208,11 +208,12 @@ namespace MallServices
             }
 
             status = 200;
-            var cab = Valor(XElement.Parse(body), "Cab");
+            var pedido = XElement.Parse(body);
+            var cab = Valor(pedido, "Cab");
             string rut = (string)Valor(cab, "NumeroRUT");
             XNamespace ns = servicio == "wsDeclaVtas" ? "http://nodum.com.uy/soap/schemas/forms/v1.3/wsDeclaVtas/RESP" : "http://nodum.com.uy/soap/schemas/sim/v1.3/" + servicio;
             if (servicio == "wsDeclaVtas")
-                return SoapReply(new XElement(ns + "procesarAltaReturn", Declarar(XElement.Parse(body), cab, rut).Select(x => new XElement(ns + x.Key, x.Value))));
+                return SoapReply(new XElement(ns + "procesarAltaReturn", Declarar(pedido, cab, rut).Select(x => new XElement(ns + x.Key, x.Value))));
 
             var contratos = datos.Contratos.Where(x => x.Rut == rut).ToList();
             var general = new XElement("R_General", new XElement("R_Cab", new XElement("R_NumeroRUT", rut)));
